@@ -1,0 +1,38 @@
+using UnityEngine;
+using UnityEngine.UI.Extensions;
+using UnityEngine.UI;
+using UnityEngine.Events;
+
+/// <summary>
+/// Shows the name of a tapped hyperlink in showTapText.
+/// </summary>
+public class HrefManager : MonoBehaviour {
+
+    public Text showTapText;
+
+    void Start() {
+        //Add an event lister on the Click Even.
+        //Will call OnHrefClick when a hypertext object is clicked.
+        gameObject.GetComponent<TextPic>().onHrefClick.AddListener(OnHrefClick);
+    }
+
+    /// <summary>
+    /// Removes the listener only on disable, while Start adds it only once, so links stop
+    /// responding after the object is disabled and enabled again.
+    /// </summary>
+    private void OnDisable()
+    {
+        gameObject.GetComponent<TextPic>().onHrefClick.RemoveListener(OnHrefClick);
+    }
+
+    void OnHrefClick(string hrefName) {
+        showTapText.text = hrefName;
+    }
+}
+
+[System.Serializable]
+public class HyperLinkDetails
+{
+    public string hyperlinkName;
+    public string hyperlinkDescription;
+}

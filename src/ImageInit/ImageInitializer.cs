@@ -1,0 +1,23 @@
+using UnityEngine;
+
+namespace ImageInit
+{
+    /// <summary>
+    /// Has no behaviour; both Unity callbacks are empty.
+    /// </summary>
+    public class ImageInitializer : MonoBehaviour
+    {
+
+        // Use this for initialization
+        void Start()
+        {
+
+        }
+
+        // Update is called once per frame
+        void Update()
+        {
+
+        }
+    } 
+}
