@@ -34,3 +34,8 @@ class EditorBoard : IBoard {
         return GUIUtility.systemCopyBuffer;
     }
 }
+
+interface IBoard {
+    void SetText(string str);
+    string GetText();
+}

@@ -1,0 +1,75 @@
+// Test helper: one fresh app a test — its own persistentDataPath and content server, the scene
+// builders registered, the player reset, and the console output captured.
+using System;
+using System.IO;
+using System.Linq;
+using ConstantValue;
+using Microsoft.AspNetCore.Builder;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public sealed class App : IDisposable
+{
+    public readonly string Data = Directory.CreateTempSubdirectory("app").FullName;
+    public readonly WebApplication Server;
+    readonly StringWriter output = new StringWriter();
+    readonly TextWriter console = Console.Out;
+
+    public App(bool offline = false)
+    {
+        Server = ContentServer.Build(new[] { "--urls", "http://127.0.0.1:0" });
+        Server.Start();
+        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Data);
+        Environment.SetEnvironmentVariable("UNITY_WWW_MAP", "https://learning.example/=" + Server.Urls.First() + "/");
+        Offline = offline;
+        Microphone.devices = new[] { "Built-in Microphone" };
+        Constant.Instant = null;
+        Player.Reset();
+        Scenes.Register();
+        Console.SetOut(output);
+    }
+
+    public bool Offline { set { Environment.SetEnvironmentVariable("UNITY_OFFLINE", value ? "1" : null); } }
+
+    public string Output { get { return output.ToString(); } }
+
+    public string Local(string path) { return Path.Combine(Data, "Synotix Local Data", path); }
+
+    /// <summary>Starts the program at Splash and runs until Home has started.</summary>
+    public void Home()
+    {
+        Player.Load("Splash");
+        Until(() => Player.ActiveScene == "Home");
+        Player.Frame();
+    }
+
+    public void Until(Func<bool> condition, double seconds = 20)
+    {
+        Assert.True(Player.RunUntil(condition, seconds), "timed out; output:\n" + Output);
+    }
+
+    public void Do(string command)
+    {
+        Host.Execute(command);
+        Player.Frame();
+    }
+
+    public T Find<T>(string name, int n = 1)
+    {
+        return Player.LiveObjects().Where(go => go.name == name).Select(go => go.GetComponent<T>()).Where(c => c != null).ElementAtOrDefault(n - 1);
+    }
+
+    public int Count(string name) { return Player.LiveObjects().Count(go => go.name == name); }
+
+    public void Dispose()
+    {
+        Assert.Empty(Player.Errors);
+        Player.Reset();
+        Console.SetOut(console);
+        Offline = false;
+        Server.StopAsync().Wait();
+        Directory.Delete(Data, true);
+    }
+}
