@@ -26,13 +26,14 @@ static class Program
         var clock = Stopwatch.StartNew();
         for (long frame = 1; Player.Running; frame++)
         {
-            if (Time.time >= waitUntil && lines.TryTake(out string command))
+            string command = null;
+            if (Time.time >= waitUntil && lines.TryTake(out command))
             {
                 if (command.StartsWith("wait ")) waitUntil = Time.time + float.Parse(command.Substring(5), CultureInfo.InvariantCulture);
-                else if (command.Trim() == "quit") Application.Quit();
-                else Host.Execute(command);
+                if (command.StartsWith("wait ") || command.Trim() == "quit") command = null;
+                if (command == null && Time.time >= waitUntil) Application.Quit();
             }
-            Player.Frame();
+            Player.Frame(command == null ? null : () => Host.Execute(command));
             int ahead = (int)(frame * 1000 / 60 - clock.ElapsedMilliseconds);
             if (ahead > 0) Thread.Sleep(ahead);
         }

@@ -37,12 +37,30 @@ public sealed class App : IDisposable
 
     public string Local(string path) { return Path.Combine(Data, "Synotix Local Data", path); }
 
+    public ContentServer.Store Store { get { return (ContentServer.Store)Server.Services.GetService(typeof(ContentServer.Store)); } }
+
     /// <summary>Starts the program at Splash and runs until Home has started.</summary>
     public void Home()
     {
         Player.Load("Splash");
         Until(() => Player.ActiveScene == "Home");
         Player.Frame();
+    }
+
+    /// <summary>Ends the program and starts it again on the same data.</summary>
+    public void Restart()
+    {
+        Assert.Empty(Player.Errors);
+        Player.Reset();
+        Constant.Instant = null;
+        Home();
+    }
+
+    /// <summary>Selects a course and class on Home, as the learner does.</summary>
+    public void Choose(string course, string klass)
+    {
+        Do("select selectedCourseDD " + course);
+        Do("select selectedClassDD " + klass);
     }
 
     public void Until(Func<bool> condition, double seconds = 20)
@@ -52,8 +70,7 @@ public sealed class App : IDisposable
 
     public void Do(string command)
     {
-        Host.Execute(command);
-        Player.Frame();
+        Player.Frame(() => Host.Execute(command));
     }
 
     public T Find<T>(string name, int n = 1)

@@ -58,6 +58,7 @@ namespace Manager {
             UIManager.OnRecordTuts += OpenRecordTutorial;
             UIManager.OnDictionaryTuts += OpenDictionaryTutorial;
             UIManager.OnMagnifyTuts += OpenMagnifyTutorial;
+            UIManager.OnTranslateTuts += OpenTranslateTutorial;
         }
 
         private void OnDisable() {
@@ -66,6 +67,7 @@ namespace Manager {
             UIManager.OnRecordTuts -= OpenRecordTutorial;
             UIManager.OnDictionaryTuts -= OpenDictionaryTutorial;
             UIManager.OnMagnifyTuts -= OpenMagnifyTutorial;
+            UIManager.OnTranslateTuts -= OpenTranslateTutorial;
         }
 
         /// <summary>

@@ -147,19 +147,20 @@ namespace Manager
 
         private void Start()
         {
-            // When no speed is saved, readingSpeed stays 0 and the slider is set to the default of
-            // 1; the slider's own change event then copies the value into readingSpeed.
+            // When no speed is saved, readingSpeed and the slider both start from the default of 1.
             if (PlayerPrefs.HasKey("ReadingSpeed"))
             {
                 readingSpeed = PlayerPrefs.GetFloat("ReadingSpeed");
                 readSpeedSlider.value = readingSpeed;
             }
             else
-                readSpeedSlider.value = PlayerPrefs.GetFloat("ReadingSpeed", 1f);
+            {
+                readingSpeed = PlayerPrefs.GetFloat("ReadingSpeed", 1f);
+                readSpeedSlider.value = readingSpeed;
+            }
 
             forwardBackword.SetActive(false);
-            // When no speed is saved this is called with 0 and shows "F", since 0 is below the "S"
-            // range.
+            // With no saved speed this shows "S" for the default of 1.
             DisplayReadingSpeed(readingSpeed);
 
             // Loads every sprite under Resources/Play; PlayPause uses entries 0 and 1, so at least

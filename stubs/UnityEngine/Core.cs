@@ -317,7 +317,7 @@ namespace UnityEngine
         {
             var stream = new MemoryStream();
             using (var writer = new Utf8JsonWriter(stream, new JsonWriterOptions { Encoder = System.Text.Encodings.Web.JavaScriptEncoder.UnsafeRelaxedJsonEscaping }))
-                Write(writer, obj, obj.GetType());
+                WriteFields(writer, obj, obj.GetType());
             return Encoding.UTF8.GetString(stream.ToArray());
         }
 
@@ -353,6 +353,11 @@ namespace UnityEngine
                     w.WriteEndArray();
                     return;
             }
+            WriteFields(w, value, type);
+        }
+
+        static void WriteFields(Utf8JsonWriter w, object value, Type type)
+        {
             w.WriteStartObject();
             foreach (FieldInfo f in Fields(type))
             {

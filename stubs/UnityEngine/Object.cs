@@ -12,7 +12,16 @@ namespace UnityEngine
         internal bool destroyed;
         private string objectName = "";
 
-        public string name { get { return objectName; } set { objectName = value; } }
+        /// <summary>A component's name is its GameObject's.</summary>
+        public string name
+        {
+            get { return this is Component c && c.owner != null ? c.owner.name : objectName; }
+            set
+            {
+                if (this is Component c && c.owner != null) c.owner.name = value;
+                else objectName = value;
+            }
+        }
 
         static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.destroyed; }
 

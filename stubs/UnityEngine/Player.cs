@@ -6,6 +6,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.ExceptionServices;
 using System.Threading;
 
 namespace UnityEngine
@@ -85,21 +86,14 @@ namespace UnityEngine
             GUIUtility.systemCopyBuffer = "";
         }
 
-        public static void Frame()
+        /// <summary>One frame; input (a tap, a key) is handled after the pending Starts, as the event system does in its Update.</summary>
+        public static void Frame(Action input = null)
         {
             frame++;
             Time.time += Time.deltaTime;
-            while (pendingStart.Count > 0)
-            {
-                List<MonoBehaviour> starting = pendingStart.ToList();
-                pendingStart.Clear();
-                foreach (MonoBehaviour mb in starting)
-                    if (!mb.started && mb.enabledSent && !mb.destroyed)
-                    {
-                        mb.started = true;
-                        Send(mb, "Start");
-                    }
-            }
+            RunStarts();
+            if (input != null) input();
+            RunStarts();
             foreach (MonoBehaviour mb in LiveBehaviours().ToList())
                 if (mb.started && mb.enabledSent && !mb.destroyed) Send(mb, "Update");
             foreach (Invocation call in invokes.Where(c => c.due <= Time.time).ToList())
@@ -125,6 +119,21 @@ namespace UnityEngine
                 string scene = pendingScene;
                 pendingScene = null;
                 Load(scene);
+            }
+        }
+
+        static void RunStarts()
+        {
+            while (pendingStart.Count > 0)
+            {
+                List<MonoBehaviour> starting = pendingStart.ToList();
+                pendingStart.Clear();
+                foreach (MonoBehaviour mb in starting)
+                    if (!mb.started && mb.enabledSent && !mb.destroyed)
+                    {
+                        mb.started = true;
+                        Send(mb, "Start");
+                    }
             }
         }
 
@@ -365,7 +374,7 @@ namespace UnityEngine
         internal static object Call(object target, MethodInfo method, object[] args)
         {
             try { return method.Invoke(target, args); }
-            catch (TargetInvocationException e) { throw e.InnerException; }
+            catch (TargetInvocationException e) { ExceptionDispatchInfo.Capture(e.InnerException).Throw(); throw; }
         }
 
         static void Send(MonoBehaviour mb, string message, object arg = null)
