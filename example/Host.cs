@@ -32,10 +32,8 @@ public static class Host
             case "type": Use<InputField>(First(rest), f => f.text = Second(rest)); break;
             case "slide": Use<Slider>(First(rest), s => s.value = float.Parse(Second(rest), CultureInfo.InvariantCulture)); break;
             case "link":
-                Use<TextPic>(First(rest), t =>
-                {
-                    if (!t.Tap(Second(rest))) Console.WriteLine("No link " + Second(rest));
-                });
+                if (!Player.LiveObjects().Where(go => go.name == First(rest)).Select(go => go.GetComponent<TextPic>()).Any(t => t != null && t.Tap(Second(rest))))
+                    Console.WriteLine("No link " + rest);
                 break;
             case "key":
                 if (rest == "escape") Input.Press(KeyCode.Escape);

@@ -43,8 +43,7 @@ public sealed class App : IDisposable
     public void Home()
     {
         Player.Load("Splash");
-        Until(() => Player.ActiveScene == "Home");
-        Player.Frame();
+        Scene("Home");
     }
 
     /// <summary>Ends the program and starts it again on the same data.</summary>
@@ -62,6 +61,16 @@ public sealed class App : IDisposable
         Do("select selectedCourseDD " + course);
         Do("select selectedClassDD " + klass);
     }
+
+    /// <summary>Runs until that scene is loaded and started.</summary>
+    public void Scene(string name)
+    {
+        Until(() => Player.ActiveScene == name);
+        Player.Frame();
+    }
+
+    /// <summary>The text of the last speech.</summary>
+    public string Spoken { get { return Output.Replace("\r", "").Split('\n').Last(l => l.StartsWith("Speak: ")).Substring(7); } }
 
     public void Until(Func<bool> condition, double seconds = 20)
     {

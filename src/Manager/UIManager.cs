@@ -725,7 +725,7 @@ namespace Manager
                     // not change on later fetches.
                     if(Constant.Instant.notificationCount == 0)
                     {
-                        Constant.Instant.notificationCount = Constant.Instant.noitifyList.Count;
+                        Constant.Instant.notificationCount = notifyData["response_data"].Count;
                     }
                 }
 
