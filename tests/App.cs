@@ -17,9 +17,9 @@ public sealed class App : IDisposable
     readonly StringWriter output = new StringWriter();
     readonly TextWriter console = Console.Out;
 
-    public App(bool offline = false)
+    public App(bool offline = false, string key = ContentServer.DefaultKey)
     {
-        Server = ContentServer.Build(new[] { "--urls", "http://127.0.0.1:0" });
+        Server = ContentServer.Build(new[] { "--urls", "http://127.0.0.1:0", "--key", key });
         Server.Start();
         Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Data);
         Environment.SetEnvironmentVariable("UNITY_WWW_MAP", "https://learning.example/=" + Server.Urls.First() + "/");

@@ -280,12 +280,12 @@ public class HomePanelTests
     }
 
     [Fact]
-    public void AWrongKeyStillOpensHomeWithoutAnIndex()
+    public void ARefusedRequestStillOpensHomeWithoutAnIndex()
     {
-        using var app = new App();
-        Environment.SetEnvironmentVariable("UNITY_WWW_MAP", "https://learning.example/=http://127.0.0.1:1/");
+        using var app = new App(key: "ANOTHER_KEY");
         app.Home();
-        Assert.Contains("Failure...!!!:", app.Output);
+        Assert.Contains("Failure...!!!:401 Unauthorized", app.Output);
+        Assert.Empty(app.Store.Devices);
         Assert.False(HomeTests.Saved(app).GetFirstUser());
         Assert.Contains("Toast: File Not Downloaded", app.Output);
     }
