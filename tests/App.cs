@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using ConstantValue;
 using Microsoft.AspNetCore.Builder;
+using Microsoft.Extensions.Hosting;
 using UnityEngine;
 using Xunit;
 

@@ -158,14 +158,14 @@ public class HomePanelTests
     {
         using var app = new App();
         app.Home();
-        foreach (string course in new[] { "Spoken English", "Grammar" })
-        {
-            app.Choose(course, "Class 1");
-            app.Do("click Download 2");
-            app.Until(() => !app.Find<InsertCategory>("Chapter(Clone)").download.enabled);
-        }
-        Directory.CreateDirectory(app.Local("Recently Used"));
-        File.WriteAllText(app.Local("Recently Used/RecentlyUsed.json"), "[{\"chapterId\":\"101\"},{\"chapterId\":\"102\"}]");
+        app.Choose("Spoken English", "Class 1");
+        HomeTests.Open(app, 1);
+        app.Scene("Main");
+        app.Do("load Home");
+        app.Choose("Grammar", "Class 1");
+        app.Do("click Download 2");
+        app.Until(() => File.Exists(app.Local("Grammar_Class 1_106.zip")));
+        Assert.Equal("Greetings", app.Find<InsertCategory>("Chapter(Clone)").title.text);
         app.Do("click PopulateNotificatioList");
         app.Until(() => app.Count("Notice(Clone)") == 2);
         Assert.Equal("Promotion(Clone)", GameObject.Find("notifyparentPos").transform.GetChild(0).name);
@@ -178,12 +178,13 @@ public class HomePanelTests
         app.Until(() => app.Count("Notice(Clone)") == 1);
         Assert.Equal("2", Assert.Single(app.Store.Notifications)["notification_id"].ToString());
         Assert.False(File.Exists(app.Local("Spoken English_Class 1_101.zip")));
-        Assert.DoesNotContain("\"101\"", File.ReadAllText(app.Local("Recently Used/RecentlyUsed.json")));
+        Assert.False(File.Exists(app.Local("Recently Used/RecentlyUsed.json")));
+        Assert.Equal("Naming Words", app.Find<InsertCategory>("Chapter(Clone)").title.text);
 
         app.Do("click NotificationClose");
         Assert.False(Shown("notificationPanel"));
         Assert.Equal("1", app.Find<Text>("notificationText").text);
-        Assert.Equal("Recently Used", app.Find<Text>("title").text);
+        Assert.Equal("Please Select Class", app.Find<Text>("displayText").text);
     }
 
     [Fact]

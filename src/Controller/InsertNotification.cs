@@ -204,6 +204,9 @@ namespace Controller {
                     Debug.Log(cdRecently.Count);
                     Constant.Instant.recentlyUsedDataList = cdRecently;
                     WriteRecentlyUsedAsJson(cdRecently);
+                    // Recently used rows of this chapter remove themselves.
+                    if (OnDeleteRecentlyUsedChap != null)
+                        OnDeleteRecentlyUsedChap(chapterID);
                 }
             }
         }

@@ -4,8 +4,6 @@ using System.IO.Compression;
 using System.Text;
 using System.Text.Json;
 using System.Text.Json.Nodes;
-using System.Text.RegularExpressions;
-using Microsoft.AspNetCore.WebUtilities;
 using Microsoft.Extensions.Primitives;
 
 /// <summary>
@@ -23,7 +21,6 @@ public static class ContentServer
     public const string KeyHeader = "Api-Auth-Key";
 
     static readonly JsonSerializerOptions JsonOut = new() { WriteIndented = false };
-    static readonly Regex SafeId = new("^[A-Za-z0-9_-]+$");
 
     public static WebApplication Build(string[] args)
     {
@@ -32,7 +29,6 @@ public static class ContentServer
         for (int i = 0; i < args.Length; i++)
         {
             if (args[i] == "--key" && i + 1 < args.Length) key = args[++i];
-            else if (args[i].StartsWith("--key=")) key = args[i].Substring("--key=".Length);
             else rest.Add(args[i]);
         }
 
@@ -86,7 +82,7 @@ public static class ContentServer
         app.MapGet(Chapters + "{id}", (string id) =>
         {
             string dir = Path.Combine(store.DataDir, "chapters", id);
-            if (!SafeId.IsMatch(id) || !Directory.Exists(dir))
+            if (!Directory.Exists(dir))
                 return Results.NotFound();
             var bytes = new MemoryStream();
             using (var zip = new ZipArchive(bytes, ZipArchiveMode.Create, leaveOpen: true))
@@ -121,21 +117,9 @@ public static class ContentServer
         return app;
     }
 
-    /// <summary>
-    /// <c>app.Start()</c> without <c>using Microsoft.Extensions.Hosting;</c>: ContentServer is in the
-    /// global namespace, so this extension is always in scope (the hosting one does the work).
-    /// </summary>
-    public static void Start(this WebApplication app) => HostingAbstractionsHostExtensions.Start(app);
-
-    // Reads a url-encoded (or multipart) form; a body sent without a form content type is read as url-encoded too.
     static async Task<Dictionary<string, StringValues>> ReadForm(HttpRequest request)
     {
-        if (request.HasFormContentType)
-            return (await request.ReadFormAsync()).ToDictionary(p => p.Key, p => p.Value);
-        using var reader = new StreamReader(request.Body, Encoding.UTF8);
-        string body = await reader.ReadToEndAsync();
-        var parsed = QueryHelpers.ParseQuery(body);
-        return parsed.ToDictionary(p => p.Key, p => p.Value);
+        return (await request.ReadFormAsync()).ToDictionary(p => p.Key, p => p.Value);
     }
 
     static IResult Json(JsonNode body) => Results.Text(body.ToJsonString(JsonOut), "application/json", Encoding.UTF8);
