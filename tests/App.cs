@@ -92,11 +92,12 @@ public sealed class App : IDisposable
 
     public void Dispose()
     {
-        Assert.Empty(Player.Errors);
+        Exception[] errors = Player.Errors.ToArray();
         Player.Reset();
         Console.SetOut(console);
         Offline = false;
         Server.StopAsync().Wait();
         Directory.Delete(Data, true);
+        Assert.Empty(errors);
     }
 }
