@@ -14,6 +14,12 @@ static class Build
         return go;
     }
 
+    /// <summary>A scrolling view; the lists go in a child, whose parent the scripts scroll.</summary>
+    public static Transform ScrollView(string name, Transform parent)
+    {
+        return Add<ScrollRect>(name, parent).transform;
+    }
+
     public static T Add<T>(string name, Transform parent) where T : Component
     {
         return Obj(name, parent).AddComponent<T>();

@@ -1,6 +1,7 @@
 // The console a user drives the player with: one command a line, acting on the active objects
 // by name as a tap or a keypress would.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using UnityEngine;
@@ -32,7 +33,7 @@ public static class Host
             case "type": Use<InputField>(First(rest), f => f.text = Second(rest)); break;
             case "slide": Use<Slider>(First(rest), s => s.value = float.Parse(Second(rest), CultureInfo.InvariantCulture)); break;
             case "link":
-                if (!Player.LiveObjects().Where(go => go.name == First(rest)).Select(go => go.GetComponent<TextPic>()).Any(t => t != null && t.Tap(Second(rest))))
+                if (!Named<TextPic>(First(rest)).Any(t => t.Tap(Second(rest))))
                     Console.WriteLine("No link " + rest);
                 break;
             case "key":
@@ -50,15 +51,24 @@ public static class Host
 
     static string Second(string rest) { return rest.Split(' ', 2).ElementAtOrDefault(1) ?? ""; }
 
+    /// <summary>The T components of the active objects of that name, in scene order.</summary>
+    public static IEnumerable<T> Named<T>(string name)
+    {
+        return Player.LiveObjects().Where(go => go.name == name).Select(go => go.GetComponent<T>()).Where(c => c != null);
+    }
+
     /// <summary>Acts on the Nth active object of that name holding T, as a user can: enabled and interactable.</summary>
     static void Use<T>(string nameAndIndex, Action<T> act) where T : Behaviour
     {
         string[] parts = nameAndIndex.Split(' ');
         int n = 1;
         string name = nameAndIndex;
-        if (parts.Length > 1 && int.TryParse(parts[^1], out n)) name = string.Join(" ", parts[..^1]);
-        else n = 1;
-        T target = Player.LiveObjects().Where(go => go.name == name).Select(go => go.GetComponent<T>()).Where(c => c != null).ElementAtOrDefault(n - 1);
+        if (parts.Length > 1 && int.TryParse(parts[^1], out int index))
+        {
+            n = index;
+            name = string.Join(" ", parts[..^1]);
+        }
+        T target = Named<T>(name).ElementAtOrDefault(n - 1);
         if (target == null) Console.WriteLine("No " + typeof(T).Name + " named " + nameAndIndex);
         else if (!target.enabled || (target is Selectable s && !s.interactable)) Console.WriteLine(nameAndIndex + " is disabled");
         else act(target);

@@ -36,8 +36,7 @@ public static partial class Scenes
         // The reader: pages go into parentPos inside the scrolling viewport.
         Parse parse = Add<Parse>("Parse", canvas);
         Add<ParserEngine>("ParserEngine", canvas);
-        parse.mobileViewPort = Obj("mobileViewPort", canvas);
-        parse.mobileViewPort.AddComponent<ScrollRect>();
+        parse.mobileViewPort = ScrollView("mobileViewPort", canvas).gameObject;
         parse.parentPos = Obj("parentPos", parse.mobileViewPort.transform).transform;
         parse.pagePrefab = Prefab("Page");
         parse.mobComponent = Prefab("View");
@@ -159,14 +158,6 @@ public static partial class Scenes
         Transform six = tutorial.tutorialSix.transform;
         tutorial.zoomView = Arrow("zoomView", six, "The word being read is shown big here");
         tutorial.copyWord = Arrow("copyWord", six, "Copy the word to look it up");
-    }
-
-    /// <summary>A scrolling view; the lists go in a child, whose parent the scripts scroll.</summary>
-    static Transform ScrollView(string name, Transform parent)
-    {
-        GameObject view = Obj(name, parent);
-        view.AddComponent<ScrollRect>();
-        return view.transform;
     }
 
     /// <summary>A dictionary or translation result row.</summary>

@@ -38,12 +38,11 @@ public static partial class Scenes
         Button("ResetTutorial", canvas, home);
         Button("CrossButton", canvas, home);
 
-        GameObject view = Obj("viewPanelContentResize", canvas);
-        view.AddComponent<ScrollRect>();
-        home.viewPanelContentResize = view;
-        home.viewPanel = view.transform;
-        home.viewParent = view.transform;
-        home.parentPos = Obj("parentPos", view.transform).transform;
+        Transform view = ScrollView("viewPanelContentResize", canvas);
+        home.viewPanelContentResize = view.gameObject;
+        home.viewPanel = view;
+        home.viewParent = view;
+        home.parentPos = Obj("parentPos", view).transform;
 
         home.reloadData = Obj("reloadData", canvas);
         Button("ReloadAllMasterData", home.reloadData.transform, home);
@@ -54,10 +53,9 @@ public static partial class Scenes
         Button("DontClose", home.exitPopUp.transform, home);
 
         home.notificationPanel = Obj("notificationPanel", canvas, false);
-        GameObject notices = Obj("Notification View", home.notificationPanel.transform);
-        notices.AddComponent<ScrollRect>();
-        home.notifyParent = notices.transform;
-        home.notifyparentPos = Obj("notifyparentPos", notices.transform).transform;
+        Transform notices = ScrollView("Notification View", home.notificationPanel.transform);
+        home.notifyParent = notices;
+        home.notifyparentPos = Obj("notifyparentPos", notices).transform;
         Button("NotificationClose", home.notificationPanel.transform, home);
 
         home.loaderPrefab = Loader();

@@ -85,8 +85,10 @@ public sealed class App : IDisposable
 
     public T Find<T>(string name, int n = 1)
     {
-        return Player.LiveObjects().Where(go => go.name == name).Select(go => go.GetComponent<T>()).Where(c => c != null).ElementAtOrDefault(n - 1);
+        return Host.Named<T>(name).ElementAtOrDefault(n - 1);
     }
+
+    public static bool Shown(string name) { return GameObject.Find(name) != null; }
 
     public int Count(string name) { return Player.LiveObjects().Count(go => go.name == name); }
 

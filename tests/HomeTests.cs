@@ -151,8 +151,6 @@ public class HomeTests
 
 public class HomePanelTests
 {
-    static bool Shown(string name) { return GameObject.Find(name) != null; }
-
     [Fact]
     public void NoticesUpdateAndDeleteTheirChapter()
     {
@@ -182,7 +180,7 @@ public class HomePanelTests
         Assert.Equal("Naming Words", app.Find<InsertCategory>("Chapter(Clone)").title.text);
 
         app.Do("click NotificationClose");
-        Assert.False(Shown("notificationPanel"));
+        Assert.False(App.Shown("notificationPanel"));
         Assert.Equal("1", app.Find<Text>("notificationText").text);
         Assert.Equal("Please Select Class", app.Find<Text>("displayText").text);
     }
@@ -205,19 +203,19 @@ public class HomePanelTests
     {
         using var app = new App();
         app.Home();
-        Assert.True(Shown("tutorialOne"));
+        Assert.True(App.Shown("tutorialOne"));
         app.Do("toggle InBengali 1");
         Assert.True(app.Find<Image>("BengaliHint").enabled);
         Assert.False(app.Find<Text>("Hint").enabled);
         Assert.Equal("In English", app.Find<Text>("InBengaliLabel").text);
-        app.Until(() => Shown("GotIt"));
+        app.Until(() => App.Shown("GotIt"));
         app.Do("toggle GotIt");
-        Assert.False(Shown("tutorialPanel"));
+        Assert.False(App.Shown("tutorialPanel"));
         Assert.True(HomeTests.Saved(app).GetTutorial(0));
 
         app.Choose("Spoken English", "Class 1");
-        Assert.True(Shown("tutorialTwo"));
-        app.Until(() => Shown("GotIt"));
+        Assert.True(App.Shown("tutorialTwo"));
+        app.Until(() => App.Shown("GotIt"));
         app.Do("toggle GotIt");
         Assert.True(HomeTests.Saved(app).GetTutorial(1));
 
@@ -225,15 +223,15 @@ public class HomePanelTests
         Player.Frame();
         Player.Load("Home");
         Player.Frame();
-        Assert.True(Shown("tutorialThree"));
-        app.Until(() => Shown("GotIt"));
+        Assert.True(App.Shown("tutorialThree"));
+        app.Until(() => App.Shown("GotIt"));
         app.Do("toggle GotIt");
         Assert.True(HomeTests.Saved(app).GetTutorial(2));
 
         app.Restart();
-        Assert.False(Shown("tutorialPanel"));
+        Assert.False(App.Shown("tutorialPanel"));
         app.Do("click ResetTutorial");
-        Assert.True(Shown("tutorialOne"));
+        Assert.True(App.Shown("tutorialOne"));
     }
 
     [Fact]
@@ -243,9 +241,9 @@ public class HomePanelTests
         app.Home();
         Input.Press(KeyCode.Escape);
         Player.Frame();
-        Assert.True(Shown("exitPopUp"));
+        Assert.True(App.Shown("exitPopUp"));
         app.Do("click DontClose");
-        Assert.False(Shown("exitPopUp"));
+        Assert.False(App.Shown("exitPopUp"));
         app.Do("click CrossButton");
         app.Do("click CloseButton");
         Assert.False(Player.Running);

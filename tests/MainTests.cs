@@ -11,8 +11,6 @@ using Xunit;
 
 public class MainTests
 {
-    static bool Shown(string name) { return GameObject.Find(name) != null; }
-
     /// <summary>From the program's start: downloads and opens Greetings, and runs until its pages are built.</summary>
     static App Reader()
     {
@@ -20,16 +18,16 @@ public class MainTests
         app.Home();
         app.Choose("Spoken English", "Class 1");
         HomeTests.Open(app, 1);
-        app.Until(() => Shown("Page-3"));
+        app.Until(() => App.Shown("Page-3"));
         return app;
     }
 
     /// <summary>Confirms the open tutorial once its confirm toggle shows.</summary>
     static void GotIt(App app)
     {
-        app.Until(() => Shown("GotIt"));
+        app.Until(() => App.Shown("GotIt"));
         app.Do("toggle GotIt");
-        Assert.False(Shown("tutorialPanel"));
+        Assert.False(App.Shown("tutorialPanel"));
     }
 
     static string[] Texts(string page)
@@ -48,7 +46,7 @@ public class MainTests
         Sprite picture = app.Find<Image>("View-Image-1").sprite;
         Assert.Equal((80f, 60f), (picture.rect.width, picture.rect.height));
         Assert.Equal("Good morning to you! \nGood morning to me! \nWe are happy friends. \nAs happy as can be!", Texts("Page-2")[2]);
-        Assert.True(Shown("tutorialOne"));
+        Assert.True(App.Shown("tutorialOne"));
         GotIt(app);
         Assert.True(HomeTests.Saved(app).GetTutorial(3));
     }
@@ -158,12 +156,12 @@ public class MainTests
         app.Do("click PasteWord");
         Assert.Contains("Toast: No Such Word Found", app.Output);
         app.Do("type dictionaryInputField cAT");
-        Assert.True(Shown("ClearSearchField"));
+        Assert.True(App.Shown("ClearSearchField"));
         Assert.Contains("A small furry animal often kept as a pet.", app.Find<Text>("translateMeaning").text);
         app.Do("click ClearSearchField");
         Assert.Equal("", app.Find<InputField>("dictionaryInputField").text);
         Assert.Equal(0, app.Count("DictionaryMeaning(Clone)"));
-        Assert.False(Shown("ClearSearchField"));
+        Assert.False(App.Shown("ClearSearchField"));
 
         GUIUtility.systemCopyBuffer = "fly";
         app.Do("click PasteWord");
@@ -191,12 +189,12 @@ public class MainTests
             ("recordToggle", "tutorialThree", 6), ("dictionaryToggle", "tutorialFour", 7), ("translateToggle", "tutorialFive", 8) })
         {
             app.Do("toggle " + toggle);
-            Assert.True(Shown(tutorial), tutorial);
+            Assert.True(App.Shown(tutorial), tutorial);
             GotIt(app);
             Assert.True(HomeTests.Saved(app).GetTutorial(index));
             app.Do("toggle " + toggle);
             app.Do("toggle " + toggle);
-            Assert.False(Shown("tutorialPanel"));
+            Assert.False(App.Shown("tutorialPanel"));
         }
     }
 
@@ -210,7 +208,7 @@ public class MainTests
         app.Do("click DeleteListItem 2");
         app.Until(() => app.Count("Notice(Clone)") == 1);
         app.Do("click NotificationClose");
-        Assert.False(Shown("notificationPanel"));
+        Assert.False(App.Shown("notificationPanel"));
         Assert.Equal("1", app.Find<Text>("notificationText").text);
     }
 
@@ -225,15 +223,15 @@ public class MainTests
         Assert.False(Directory.Exists(app.Local("Unzip")));
 
         HomeTests.Open(app, 2);
-        app.Until(() => Shown("Page-1"));
+        app.Until(() => App.Shown("Page-1"));
         Input.Press(KeyCode.Escape);
         app.Scene("Home");
 
         HomeTests.Open(app, 2);
-        app.Until(() => Shown("Page-1"));
+        app.Until(() => App.Shown("Page-1"));
         app.Do("click Exit");
         app.Do("click DontQuit");
-        Assert.False(Shown("exitPopup"));
+        Assert.False(App.Shown("exitPopup"));
         app.Do("click Exit");
         app.Do("click Quit");
         Assert.False(Player.Running);
