@@ -11,14 +11,14 @@ using Xunit;
 
 public class MainTests
 {
-    /// <summary>From the program's start: downloads and opens Greetings, and runs until its pages are built.</summary>
+    /// <summary>From the program's start: downloads and opens Greetings, and runs until its pages are built and the welcome is spoken.</summary>
     static App Reader()
     {
         var app = new App();
         app.Home();
         app.Choose("Spoken English", "Class 1");
         HomeTests.Open(app, 1);
-        app.Until(() => App.Shown("Page-3"));
+        app.Until(() => App.Shown("Page-3") && !Speaker.isSpeaking);
         return app;
     }
 
