@@ -29,9 +29,9 @@ public class ArrowManager : MonoBehaviour {
         set
         {
            
-            // Both targets map value from 0..MaxValues onto 0..1; MapValues takes outMax before
-            // outMin, so with MaxValues 10 a value of 5 gives 0.5. MaxValues of zero divides by
-            // zero.
+            // Both targets are 1 - value / MaxValues, since MapValues takes outMax before outMin:
+            // the tutorials count CurrentVal down from MaxValues to 0, which fades the hint in.
+            // MaxValues of zero divides by zero.
             textFillColor = MapValues(value, 0, MaxValues, 0, 1);
             fillAmount = MapValues(value, 0, MaxValues, 0, 1);
             
@@ -82,9 +82,8 @@ public class ArrowManager : MonoBehaviour {
         if(textFillColor != contentText.color.a)
         {
             Color c = contentText.color;
-            // Lerps from the target toward 1 rather than from the current alpha, so alpha lands
-            // near the target in one step and does not ease like the bar.
-            contentText.color = new Color(c.r,c.g,c.b,Mathf.Lerp(textFillColor,1, Time.deltaTime * textLerpSpeed));
+            // Eases from the current alpha toward the target, like the bar.
+            contentText.color = new Color(c.r,c.g,c.b,Mathf.Lerp(c.a,textFillColor, Time.deltaTime * textLerpSpeed));
         }
     }
     private void SwitchToBengali(Toggle tg)

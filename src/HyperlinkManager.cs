@@ -10,15 +10,14 @@ public class HrefManager : MonoBehaviour {
 
     public Text showTapText;
 
-    void Start() {
+    void OnEnable() {
         //Add an event lister on the Click Even.
         //Will call OnHrefClick when a hypertext object is clicked.
         gameObject.GetComponent<TextPic>().onHrefClick.AddListener(OnHrefClick);
     }
 
     /// <summary>
-    /// Removes the listener only on disable, while Start adds it only once, so links stop
-    /// responding after the object is disabled and enabled again.
+    /// Removes the listener on disable; OnEnable adds it again when the object is enabled.
     /// </summary>
     private void OnDisable()
     {

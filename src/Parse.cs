@@ -271,7 +271,8 @@ public class Parse : MonoBehaviour
 
     /// <summary>
     /// Returns null when the folder does not exist, which GetData treats as no book. If several
-    /// files match, the last one in enumeration order wins. Returns empty when nothing matches.
+    /// .json or .txt files are there, the last one in enumeration order wins. Returns empty when
+    /// nothing matches, which GetData also treats as no book.
     /// </summary>
     private string LoadJsonItem(string path)
     {
@@ -282,7 +283,7 @@ public class Parse : MonoBehaviour
         var content = string.Empty;
 
         foreach (var file in files)
-            if (Regex.IsMatch(file, ".json|.txt$"))
+            if (Regex.IsMatch(file, "\\.json$|\\.txt$"))
                 content = File.ReadAllText(file);
 
         return content;
@@ -781,7 +782,8 @@ public class Parse : MonoBehaviour
 
     /// <summary>
     /// Scans left from wordStartIndex for a terminator. If it reaches index 1 without finding one,
-    /// it wraps to the last character of the text.
+    /// it wraps to the last character of the text. It then steps back over a run of terminators,
+    /// such as an ellipsis, to the first of them.
     /// </summary>
     private int GetPreviousEndHighlightSentenceIndex(string textToBold, int wordStartIndex)
     {
@@ -804,8 +806,8 @@ public class Parse : MonoBehaviour
 
         if (nextWordEndInd == 1 && !flag) nextWordEndInd = textToBold.Length - 1;
 
-        while (textToBold[nextWordEndInd - 1].Equals('.') && (textToBold[nextWordEndInd - 1].Equals(':') &&
-               textToBold[nextWordEndInd - 1].Equals('!') && textToBold[nextWordEndInd - 1].Equals('?')))
+        while (nextWordEndInd > 0 && (textToBold[nextWordEndInd - 1].Equals('.') || (textToBold[nextWordEndInd - 1].Equals(':') ||
+               textToBold[nextWordEndInd - 1].Equals('!') || textToBold[nextWordEndInd - 1].Equals('?'))))
         {
             nextWordEndInd--;
         }
@@ -1125,7 +1127,7 @@ public class Parse : MonoBehaviour
     /// </summary>
     public void GetData(string json)
     {
-        if (json != null)
+        if (!string.IsNullOrEmpty(json))
         {
             var n = JsonMapper.ToObject(json);
 

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using ConstantValue;
 using Controller;
 using UnityEngine;
@@ -30,6 +31,24 @@ public class HomeTests
         app.Restart();
         Assert.True(Time.time - start > 2f);
         Assert.False(File.Exists(app.Local("Master Index/MasterIndex.json")));
+    }
+
+    [Fact]
+    public void AnIndexThatFailsAfterRegisteringIsFetchedOnTheNextStart()
+    {
+        using var app = new App();
+        string map = Environment.GetEnvironmentVariable("UNITY_WWW_MAP");
+        Player.Load("Splash");
+        // The registration's reply arrives before the first frame; the index download then fails.
+        Assert.True(SpinWait.SpinUntil(() => app.Store.Devices.Count == 1, 10000));
+        Thread.Sleep(200);
+        Environment.SetEnvironmentVariable("UNITY_WWW_MAP", map + "missing/");
+        app.Scene("Home");
+        Assert.Contains("Failure...!!!:404 Not Found", app.Output);
+
+        Environment.SetEnvironmentVariable("UNITY_WWW_MAP", map);
+        app.Restart();
+        Assert.True(File.Exists(app.Local("Master Index/MasterIndex.json")));
     }
 
     [Fact]
@@ -90,12 +109,33 @@ public class HomeTests
     {
         using var app = new App();
         app.Home();
+        app.Choose("Spoken English", "Class 1");
+        Open(app, 1);
+        Player.Frame();
+        Player.Load("Home");
+        Player.Frame();
         app.Choose("Spoken English", "Class 2");
+        Player.Load("Home");
+        Player.Frame();
+        InsertCategoryHeader header = app.Find<InsertCategoryHeader>("Header(Clone)", 2);
+        app.Do("click Download 2");
+        app.Until(() => !app.Find<InsertCategory>("Chapter(Clone)", 2).download.enabled);
+        Assert.True(header.download.enabled);
+
+        string map = Environment.GetEnvironmentVariable("UNITY_WWW_MAP"), chapters = app.Server.Urls.First() + "/englishCourse/chapters/";
+        Environment.SetEnvironmentVariable("UNITY_WWW_MAP", chapters + "=" + chapters + "missing/");
         app.Do("click Download 1");
-        InsertCategoryHeader header = app.Find<InsertCategoryHeader>("Header(Clone)");
-        app.Until(() => header.downloadStatus.color == header.downlodedColor);
-        Assert.True(File.Exists(app.Local("Spoken English_Class 2_104.zip")));
+        app.Until(() => !header.loaderMini.activeSelf);
+        Assert.Contains("Failure...!!!:404 Not Found", app.Output);
+        Assert.True(header.download.enabled);
+
+        Environment.SetEnvironmentVariable("UNITY_WWW_MAP", map);
+        app.Do("click Download 1");
+        app.Until(() => !header.loaderMini.activeSelf);
         Assert.True(File.Exists(app.Local("Spoken English_Class 2_105.zip")));
+        Assert.Equal(header.downlodedColor, header.downloadStatus.color);
+        Assert.Contains("File is Presnt", app.Output);
+        Assert.True(File.Exists(app.Local("Spoken English_Class 2_104.zip")));
         Assert.False(header.download.enabled);
     }
 
@@ -196,6 +236,12 @@ public class HomePanelTests
         app.Do("click DeleteListItem 1");
         app.Until(() => app.Output.Contains("Toast: Delete Error"));
         Assert.Equal(2, app.Count("Notice(Clone)"));
+
+        app.Server.StopAsync().Wait();
+        app.Do("click DeleteListItem 1");
+        app.Until(() => app.Output.Contains("Failure...!!!:"));
+        Player.Frame();
+        Assert.Equal(0, app.Count("Loader(Clone)"));
     }
 
     [Fact]
@@ -287,5 +333,10 @@ public class HomePanelTests
         Assert.Empty(app.Store.Devices);
         Assert.False(HomeTests.Saved(app).GetFirstUser());
         Assert.Contains("Toast: File Not Downloaded", app.Output);
+
+        app.Do("click PopulateNotificatioList");
+        app.Until(() => !App.Shown("Loader(Clone)"));
+        app.Do("click NotificationClose");
+        Assert.False(App.Shown("notificationPanel"));
     }
 }

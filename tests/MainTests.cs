@@ -41,7 +41,7 @@ public class MainTests
         using App app = Reader();
         Assert.True(File.Exists(app.Local("Unzip/chapter_101.json")));
         Assert.Equal(new[] { "Page-1", "Page-2", "Page-3" }, GameObject.Find("parentPos").GetComponent<Transform>().Cast<Transform>().Select(t => t.name));
-        Assert.Equal(new[] { "Say Hello ", "Hello! I am a new student. What is your name?", "Look at the picture. Two friends say hello.", "1 " }, Texts("Page-1"));
+        Assert.Equal(new[] { "Say Hello ", "Hello... I am a new student. What is your name?", "Look at the picture. Two friends say hello.", "1 " }, Texts("Page-1"));
         Assert.Equal(0f, GameObject.Find("View-Text-2").transform.localScale.x);
         Sprite picture = app.Find<Image>("View-Image-1").sprite;
         Assert.Equal((80f, 60f), (picture.rect.width, picture.rect.height));
@@ -137,6 +137,8 @@ public class MainTests
 
         app.Do("toggle playpauseToggle");
         Assert.Equal("PAUSE", app.Find<Text>("playpauseToggleLabel").text);
+        Player.Wait(3f);
+        Assert.Equal("PAUSE", app.Find<Text>("playpauseToggleLabel").text);
         app.Until(() => !app.Find<Toggle>("playpauseToggle").isOn);
         Assert.Equal("PLAY", app.Find<Text>("playpauseToggleLabel").text);
 
@@ -224,8 +226,11 @@ public class MainTests
 
         HomeTests.Open(app, 2);
         app.Until(() => App.Shown("Page-1"));
+        app.Do("toggle playToggle");
         Input.Press(KeyCode.Escape);
         app.Scene("Home");
+        Assert.False(Speaker.isSpeaking);
+        Assert.False(Directory.Exists(app.Local("Unzip")));
 
         HomeTests.Open(app, 2);
         app.Until(() => App.Shown("Page-1"));

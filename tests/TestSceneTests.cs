@@ -22,5 +22,11 @@ public class TestSceneTests
         app.Do("link body park");
         Assert.Equal("park", app.Find<Text>("tapped", 2).text);
         Assert.Equal("", app.Find<Text>("tapped").text);
+
+        GameObject text = app.Find<TextPic>("body", 2).gameObject;
+        text.SetActive(false);
+        text.SetActive(true);
+        app.Do("link body go");
+        Assert.Equal("go", app.Find<Text>("tapped", 2).text);
     }
 }

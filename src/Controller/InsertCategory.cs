@@ -61,8 +61,9 @@ namespace Controller {
                 isFileIsPresent = true;
                 downloadStatus.GetComponent<Image>().color = downlodedColor;
                 // Counts an existing zip as a success so the header's total comparison treats
-                // already-present chapters as downloaded.
-                canvasCtrl.ChapDownSuccessCount++;
+                // already-present chapters as downloaded; recent rows belong to no class header.
+                if (!isRecently)
+                    canvasCtrl.ChapDownSuccessCount++;
             }
         }
 
@@ -270,12 +271,17 @@ namespace Controller {
         }
 
         /// <summary>
-        /// Also serves as the header's download-all handler; rows whose zip exists return at once,
-        /// so only missing chapters are fetched.
+        /// Also serves as the header's download-all handler, which recent rows leave to their
+        /// class rows; a row already downloading counts when that download ends, and rows whose
+        /// zip exists count as done at once, so only missing chapters are fetched.
         /// </summary>
         public void DownloadChapter() {
+            if (isRecently || loaderMini.activeSelf)
+                return;
             if(isFileIsPresent) {
                 Debug.Log("File is Presnt");
+                canvasCtrl.ChapDownCount++;
+                canvasCtrl.ChapDownSuccessCount++;
                 return;
             }
 
@@ -299,8 +305,8 @@ namespace Controller {
         }
 
         /// <summary>
-        /// Both outcomes increment ChapDownCount, but only success increments ChapDownSuccessCount,
-        /// which the header waits on to match the chapter total.
+        /// Both outcomes increment ChapDownCount, which the header waits on to match the chapter
+        /// total, but only success increments ChapDownSuccessCount.
         /// </summary>
         private IEnumerator StartDownload (string link) {
             loaderMini.SetActive(true);
@@ -316,6 +322,7 @@ namespace Controller {
             {
                 byte[] data = www.bytes;
                 File.WriteAllBytes(zipPath, data);
+                isFileIsPresent = true;
 
                 canvasCtrl.ChapDownCount++;
                 canvasCtrl.ChapDownSuccessCount++;

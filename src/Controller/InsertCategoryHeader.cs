@@ -85,7 +85,7 @@ namespace Controller {
 
         /// <summary>
         /// Called after each single-chapter download. It compares against the shared success
-        /// counter, so it only matches when that counter covers just this category.
+        /// counter, which only the class rows add to.
         /// </summary>
         public void CheckChapCountAndChangeBtnColor() {
             if (chapterCount == canvasCtrl.ChapDownSuccessCount) {
@@ -152,20 +152,25 @@ namespace Controller {
         }
 
         /// <summary>
-        /// The success count is reset before raising the event, so rows whose zip already exists
-        /// are not counted. WaitUntil never completes if any chapter fails or was already present.
+        /// Both counts are reset before raising the event; each row then counts once, as done when
+        /// its zip is present or its download ends, and as a success when it has the zip. A failed
+        /// chapter leaves the header not downloaded.
         /// </summary>
         private IEnumerator StartDownload () {
             loaderMini.SetActive(true);
             downLBut.SetActive(false);
+            canvasCtrl.ChapDownCount = 0;
             canvasCtrl.ChapDownSuccessCount = 0;
             if (OnClickDownloadAll != null)
                 OnClickDownloadAll();
-            yield return new WaitUntil(() => chapterCount == canvasCtrl.ChapDownSuccessCount);
-            downloadStatus.GetComponent<Image>().color = downlodedColor;
+            yield return new WaitUntil(() => chapterCount == canvasCtrl.ChapDownCount);
+            if (chapterCount == canvasCtrl.ChapDownSuccessCount)
+            {
+                downloadStatus.GetComponent<Image>().color = downlodedColor;
+                download.enabled = false;
+            }
             loaderMini.SetActive(false);
             downLBut.SetActive(true);
-            download.enabled = false;
         }
     }
 }

@@ -105,6 +105,7 @@ namespace Controller {
             else
             {
                 print("Failure...!!!:" + www.error);
+                LoaderTrack(false, viewParent);
             }
         }
 
@@ -264,8 +265,7 @@ namespace Controller {
         }
 
         /// <summary>
-        /// Returns the last matching file's text in directory order. The regex is unanchored and
-        /// its dot matches any character, so names merely containing "json" also qualify.
+        /// Returns the text of the last file ending in .json or .txt, in directory order.
         /// </summary>
         private string LoadJsonItem(string path)
         {
@@ -274,7 +274,7 @@ namespace Controller {
             string finalString = string.Empty;
             foreach (string _file in files)
             {
-                if (Regex.IsMatch(_file, ".json|.txt$"))
+                if (Regex.IsMatch(_file, "\\.json$|\\.txt$"))
                 {
                     finalString = File.ReadAllText(_file);
                 }

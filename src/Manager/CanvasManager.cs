@@ -131,6 +131,7 @@ namespace Manager
             presentFile = new List<string>();
             course = new List<Course>();
             courseNameArray = new List<string>();
+            classNameArray = new List<string>();
             chapter = new List<GameObject>();
             recentlyChapter = new List<GameObject>();
 
@@ -217,9 +218,9 @@ namespace Manager
             {
                 string fileData = LoadJsonItem(Application.persistentDataPath + Constant.Instant.MasterRecordPath + "/");
                 OnCourseReceive(fileData);
+                // Raises the class handler so the chapter list for the restored class is drawn again.
+                selectedClassDD.onValueChanged.Invoke(selectedClassDD.value);
             }
-            // Raises the class handler so the chapter list for the restored class is drawn again.
-            selectedClassDD.onValueChanged.Invoke(selectedClassDD.value);
         }
 
         private IEnumerator FetchAndReloadMasterData()
@@ -590,10 +591,9 @@ namespace Manager
                     Notifications item = new Notifications();
                     item.GetNotificationDetails(jsonData["response_data"][i]);
                     Constant.Instant.noitifyList.Add(item);
-                    // The count is set only inside the loop, so an empty response keeps the
-                    // earlier count.
-                    Constant.Instant.notificationCount = Constant.Instant.noitifyList.Count;
                 }
+                // Set after the loop, so an empty response clears the count.
+                Constant.Instant.notificationCount = Constant.Instant.noitifyList.Count;
                 CheckNotification();
             }
             else
@@ -677,6 +677,8 @@ namespace Manager
                     if(!Constant.Instant.playerData.GetTutorial(1))
                     {
                         Constant.Instant.playerData.SetTutorial(1, true);
+                        // Saved, since OnCourseReceive loads the player data again from disk.
+                        Constant.Instant.playerData.Save(Application.persistentDataPath + "/PlayerInfo.dat");
                     }
                     if(!Constant.Instant.playerData.GetTutorial(2))
                     {
@@ -714,14 +716,14 @@ namespace Manager
 
         private string LoadJsonItem(string path)
         {
-            // Takes every file in the folder and keeps the text of the last one whose name
-            // matches; the pattern is unanchored on ".json", and its dots match any character.
-            // Returns an empty string when no file matches, which makes the JSON parse fail.
+            // Takes every file in the folder and keeps the text of the last one ending in .json
+            // or .txt. Returns an empty string when no file matches, which makes the JSON parse
+            // fail.
             string[] myFiles = System.IO.Directory.GetFiles(path, "*.*");
             string xmlData = string.Empty;
             foreach (string fileName in myFiles)
             {
-                if (Regex.IsMatch(fileName, ".json|.txt$"))
+                if (Regex.IsMatch(fileName, "\\.json$|\\.txt$"))
                 {
                     xmlData = System.IO.File.ReadAllText(fileName);
                 }

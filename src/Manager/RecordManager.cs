@@ -188,8 +188,8 @@ namespace Manager
             while (isRecording)
             {
                 timer += Time.deltaTime;
-                // Minutes are not wrapped at 60. At 3700 s the clock reads 01:61:40.
-                minutes = Mathf.Floor(timer / 60).ToString("00");
+                // Minutes wrap at 60, so at 3700 s the clock reads 01:01:40.
+                minutes = Mathf.Floor(timer / 60 % 60).ToString("00");
                 seconds = Mathf.Floor(timer % 60).ToString("00");
                 fraction = (timer * 1000);
                 hours = Mathf.Floor(timer / 3600).ToString("00");
@@ -204,17 +204,15 @@ namespace Manager
             {
                 // The countdown uses the same formatting as recording and runs the clock backwards
                 // from the recorded length.
-                timer -= Mathf.Abs(Time.deltaTime);
-                minutes = Mathf.Floor(timer / 60).ToString("00");
+                timer = Mathf.Max(0, timer - Mathf.Abs(Time.deltaTime));
+                minutes = Mathf.Floor(timer / 60 % 60).ToString("00");
                 seconds = Mathf.Floor(timer % 60).ToString("00");
                 fraction = (timer * 1000);
                 hours = Mathf.Floor(timer / 3600).ToString("00");
                 displayRecordTimer.text = hours.ToString() + ":" + minutes.ToString() + ":" + seconds.ToString();
 
-                // Playback ends whenever the seconds field reads "00", which happens at every
-                // whole minute and not only at zero. A 75 s clip stops after about 15 s, with
-                // 01:00 showing.
-                if (seconds.Equals("00"))
+                // Playback ends when the countdown reaches zero.
+                if (timer <= 0)
                 {
                     Debug.Log("Stop Last Recording Audio...");
                     audioSource.Stop();

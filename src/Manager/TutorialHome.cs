@@ -174,13 +174,12 @@ namespace Manager
 
 
         /// <summary>
-        /// Each frame lowers the value by 5, so an arrow goes from 100 to 0 in 20 frames. The loop
-        /// checks MaxVal, not CurrentVal, so with MaxVal above 0 it keeps running at the 0 clamp
-        /// until StopAllCoroutines in GotIt.
+        /// Each frame lowers the value by 5, so an arrow goes from 100 to 0 in 20 frames, and the
+        /// loop ends there.
         /// </summary>
         private IEnumerator FadeInArrow(Stats arrow)
         {
-            while (arrow.MaxVal > 0)
+            while (arrow.CurrentVal > 0)
             {
                 arrow.CurrentVal -= 5;
                 yield return null;

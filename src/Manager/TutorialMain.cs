@@ -306,10 +306,10 @@ namespace Manager {
         }
 
         /// <summary>
-        /// Lowers CurrentVal by 3 every frame. The sequence waits on CurrentVal reaching 0.
+        /// Lowers CurrentVal by 3 every frame until it reaches 0, which the sequence waits on.
         /// </summary>
         private IEnumerator FadeInArrow(Stats arrow) {
-            while (arrow.MaxVal > 0) {
+            while (arrow.CurrentVal > 0) {
                 arrow.CurrentVal -= 3;
                 yield return null;
             }

@@ -187,15 +187,14 @@ namespace Manager
         /// </summary>
         private void Update()
         {
-            // The inner test repeats the outer one, so every frame with Escape held closes
-            // notifications and loads Home, without the speech stop or cleanup that LoadHomePage
-            // does.
+            // Every frame with Escape held closes notifications; the frame it is pressed goes Home
+            // as the Home button does, stopping speech and deleting the unzipped files.
             if (Input.GetKey(KeyCode.Escape))
             {
                 notificationPanel.SetActive(false);
-                if (Input.GetKey(KeyCode.Escape))
+                if (Input.GetKeyDown(KeyCode.Escape))
                 {
-                    SceneManager.LoadScene("Home");
+                    HomePage();
                 }
             }
         }

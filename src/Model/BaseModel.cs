@@ -4,10 +4,10 @@ using UnityEngine;
 namespace Model
 {
     /// <summary>
-    /// Base for the parsed models; a MonoBehaviour, although the subclasses are created with new.
+    /// Base for the parsed models; a plain serializable class, since the subclasses are created with new.
     /// </summary>
     [Serializable]
-    public class BaseModel : MonoBehaviour
+    public class BaseModel
     {
         public void EmptyString()
         {}

@@ -53,8 +53,8 @@ namespace Utils
             // Replaces the in-memory data with what is on disk.
             Constant.Instant.playerData = PlayerData.Load(Application.persistentDataPath + "/PlayerInfo.dat");
 
-            // The first-user flag is set by either a successful registration or a successful index
-            // download; after that neither runs on later launches.
+            // The first-user flag is set once the index has been downloaded, by FetchMasterData or
+            // by a registration that ends after it; after that neither runs on later launches.
             if (Application.internetReachability != NetworkReachability.NotReachable && !Constant.Instant.playerData.GetFirstUser())
             {
                 // Coroutines are started by name, so renaming a method breaks the call without a
@@ -232,8 +232,11 @@ namespace Utils
 
             if (string.IsNullOrEmpty(webReq.error))
             {
-                Constant.Instant.playerData.SetFirstUser(true);
-                Constant.Instant.playerData.Save(Application.persistentDataPath + "/PlayerInfo.dat");
+                if (File.Exists(Application.persistentDataPath + Constant.Instant.MasterRecordPath + "MasterIndex.json"))
+                {
+                    Constant.Instant.playerData.SetFirstUser(true);
+                    Constant.Instant.playerData.Save(Application.persistentDataPath + "/PlayerInfo.dat");
+                }
             }
             else
                 print("Failure...!!!:" + webReq.error);
@@ -263,10 +266,10 @@ namespace Utils
 
             string[] fileLink = System.IO.Directory.GetFiles(path, "*.*");
             string json = string.Empty;
-            // If several files match, the last one in enumeration order wins.
+            // If several .json or .txt files are there, the last one in enumeration order wins.
             foreach (string file in fileLink)
             {
-                if (Regex.IsMatch(file, ".json|.txt$"))
+                if (Regex.IsMatch(file, "\\.json$|\\.txt$"))
                 {
                     json = File.ReadAllText(file);
                 }

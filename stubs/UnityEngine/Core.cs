@@ -66,6 +66,7 @@ namespace UnityEngine
     {
         public static float Abs(float f) { return Math.Abs(f); }
         public static float Floor(float f) { return (float)Math.Floor(f); }
+        public static float Max(float a, float b) { return Math.Max(a, b); }
         public static float Round(float f) { return (float)Math.Round(f); }
         public static float Clamp(float value, float min, float max) { return value < min ? min : value > max ? max : value; }
         public static int Clamp(int value, int min, int max) { return value < min ? min : value > max ? max : value; }
@@ -149,6 +150,9 @@ namespace UnityEngine
         static readonly HashSet<KeyCode> held = new HashSet<KeyCode>();
 
         public static bool GetKey(KeyCode key) { return held.Contains(key); }
+
+        /// <summary>A pressed key is down for one frame only, so it is also down in that frame.</summary>
+        public static bool GetKeyDown(KeyCode key) { return held.Contains(key); }
 
         /// <summary>Host side: the key is down during the next frame.</summary>
         public static void Press(KeyCode key) { held.Add(key); }
