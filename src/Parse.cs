@@ -313,12 +313,12 @@ public class Parse : MonoBehaviour
             if (isPause)
             {
                 sBuilder = new StringBuilder(textComp[textCompCount].text);
-                if (sBuilder.ToString().Contains(rtOpenTag.ToString()))
+                if (sBuilder.ToString().Contains(rtOpenTag))
                 {
                     sBuilder.Remove(lastStartIndex, rtOpenTag.Length);
                 }
 
-                if (sBuilder.ToString().Contains(rtCloseTag.ToString()))
+                if (sBuilder.ToString().Contains(rtCloseTag))
                 {
                     sBuilder.Remove(lastEndIndex, rtCloseTag.Length);
                 }
@@ -330,12 +330,12 @@ public class Parse : MonoBehaviour
             if (isForward || isBackward)
             {
                 sBuilder = new StringBuilder(textComp[textCompCount].text);
-                if (sBuilder.ToString().Contains(rtOpenTag.ToString()))
+                if (sBuilder.ToString().Contains(rtOpenTag))
                 {
                     sBuilder.Remove(WStartIndex, rtOpenTag.Length);
                 }
 
-                if (sBuilder.ToString().Contains(rtCloseTag.ToString()))
+                if (sBuilder.ToString().Contains(rtCloseTag))
                 {
                     sBuilder.Remove(WEndIndex, rtCloseTag.Length);
                 }
@@ -525,12 +525,12 @@ public class Parse : MonoBehaviour
             if (isPause)
             {
                 sBuilder = new StringBuilder(textComp[textCompCount].text);
-                if (sBuilder.ToString().Contains(rtOpenTag.ToString()))
+                if (sBuilder.ToString().Contains(rtOpenTag))
                 {
                     sBuilder.Remove(lastStartIndex, rtOpenTag.Length);
                 }
 
-                if (sBuilder.ToString().Contains(rtCloseTag.ToString()))
+                if (sBuilder.ToString().Contains(rtCloseTag))
                 {
                     sBuilder.Remove(lastEndIndex, rtCloseTag.Length);
                 }
@@ -540,12 +540,12 @@ public class Parse : MonoBehaviour
             if (isForward || isBackward)
             {
                 sBuilder = new StringBuilder(textComp[textCompCount].text);
-                if (sBuilder.ToString().Contains(rtOpenTag.ToString()))
+                if (sBuilder.ToString().Contains(rtOpenTag))
                 {
                     sBuilder.Remove(WStartIndex, rtOpenTag.Length);
                 }
 
-                if (sBuilder.ToString().Contains(rtCloseTag.ToString()))
+                if (sBuilder.ToString().Contains(rtCloseTag))
                 {
                     sBuilder.Remove(WEndIndex, rtCloseTag.Length);
                 }

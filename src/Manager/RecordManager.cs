@@ -193,7 +193,7 @@ namespace Manager
                 seconds = Mathf.Floor(timer % 60).ToString("00");
                 fraction = (timer * 1000);
                 hours = Mathf.Floor(timer / 3600).ToString("00");
-                displayRecordTimer.text = hours.ToString() + ":" + minutes.ToString() + ":" + seconds.ToString();
+                displayRecordTimer.text = hours + ":" + minutes + ":" + seconds;
                 yield return null;
             }
         }
@@ -209,7 +209,7 @@ namespace Manager
                 seconds = Mathf.Floor(timer % 60).ToString("00");
                 fraction = (timer * 1000);
                 hours = Mathf.Floor(timer / 3600).ToString("00");
-                displayRecordTimer.text = hours.ToString() + ":" + minutes.ToString() + ":" + seconds.ToString();
+                displayRecordTimer.text = hours + ":" + minutes + ":" + seconds;
 
                 // Playback ends when the countdown reaches zero.
                 if (timer <= 0)

@@ -654,7 +654,7 @@ namespace Manager
             // Stops speech before the panel opens. The synotixPrefabs item is added to parentPos
             // whether or not the device is online.
             playToggle.isOn = false;
-            GameObject abheItem = Instantiate(synotixPrefabs) as GameObject;
+            GameObject abheItem = Instantiate(synotixPrefabs);
             abheItem.transform.SetParent(parentPos);
             abheItem.GetComponent<RectTransform>().localScale = new Vector3(1, 1, 1);
             
@@ -749,7 +749,7 @@ namespace Manager
                 {
                     for (int i = 0; i < Constant.Instant.noitifyList.Count; i++)
                     {
-                        GameObject abcd = Instantiate(notificationPrefab) as GameObject;
+                        GameObject abcd = Instantiate(notificationPrefab);
                         abcd.transform.SetParent(parentPos);
                         abcd.GetComponent<RectTransform>().localScale = new Vector3(1, 1, 1);
 
@@ -776,7 +776,7 @@ namespace Manager
         {
             if (isLoad)
             {
-                loader = Instantiate(loaderPrefab) as GameObject;
+                loader = Instantiate(loaderPrefab);
                 loader.transform.SetParent(parentPos);
                 loader.GetComponent<RectTransform>().localScale = new Vector3(1, 1, 1);
                 loader.GetComponent<RectTransform>().localPosition = new Vector3(0, 0, 0);
