@@ -23,20 +23,12 @@ public class InsetPage : MonoBehaviour {
     /// returns null.
     /// </summary>
     public string BuildString (string textInput) {
-        string sInput = textInput;
         string rtOpenTagInit = "<a=";
         string rtOpenTag = ">";
-        string rtOpenTag2 = rtOpenTagInit + sInput + rtOpenTag;
         string rtCloseTag = "</a>";
 
-        string rtColorOpen = "<color=" + hypColor + ">";
-        string rtColorClose = "</color>";
-
-        int wordStartIndex = 0;
-        int wordEndIndex = 0;
         string keyBuilder = null;
 
-        System.Text.StringBuilder sBuilder = new System.Text.StringBuilder(textInput);
         string[] splitWords = textInput.Split(new string[] { " " }, System.StringSplitOptions.RemoveEmptyEntries);
         for (int i = 0; i < splitWords.Length; i++)
         {
@@ -46,16 +38,8 @@ public class InsetPage : MonoBehaviour {
     }
 
     private void TextBuilder (string textToColor, string tt) {
-        string rtOpenTag = "<color=green>";
-        string rtCloseTag = "</color>";
-
         int wordStartIndex = 0;
         int wordEndIndex = 0;
-        int wStartIndex = 0;
-        string wordEndTag = "</a>";
-
-        string fullText = textToColor;
-        System.Text.StringBuilder sBuilder2 = new System.Text.StringBuilder();
 
         for (int i = 0; i < GetAllWords(tt).Length; i++)
         {

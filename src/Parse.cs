@@ -909,7 +909,6 @@ public class Parse : MonoBehaviour
     /// </summary>
     private string BuildString(string textInput)
     {
-        var textToOutput = textInput;
         string openHref = "<a=";
         string cloeHref = ">";
         string aEndTag = "</a>";
@@ -1137,7 +1136,6 @@ public class Parse : MonoBehaviour
 
                 data.header = n["pages"][i]["header"].ToString();
                 data.pageNo = n["pages"][i]["page_no"].ToString();
-                data.pContent = new List<PageContent>();
 
                 var _myDesContents = n["pages"][i]["description"].ToString();
                 data.pContent = parseCtrl.Parse(_myDesContents);
@@ -1149,11 +1147,6 @@ public class Parse : MonoBehaviour
             // LogDepthOfChild.
             for (var i = 0; i < pageArray.Count; i++)
             {
-                foreach (var item in pageArray[i].pContent)
-                {
-                }
-
-                var config = new PageDetails();
                 CreatePage(pageArray[i].pContent, pageArray[i].header, pageArray[i].pageNo, i);
             }
         }
@@ -1212,8 +1205,7 @@ public class Parse : MonoBehaviour
             fContent += " " + pageArray[i].header + " ";
             for (var j = 0; j < pageArray[i].pContent.Count; j++)
             {
-                PageContent p = new PageContent();
-                p = pageArray[i].pContent[j];
+                PageContent p = pageArray[i].pContent[j];
 
                 if (p.type == "Prose" || p.type == "Inv" || p.type == "Poem")
                 {
@@ -1293,7 +1285,6 @@ public class Parse : MonoBehaviour
 
         // The 2x2 size is only a placeholder; LoadImage resizes the texture to the file's size.
         var spriteTexture = new Texture2D(2, 2);
-        var sprite = new Sprite();
 
         if (File.Exists(imageFile) == false)
         {
@@ -1308,7 +1299,7 @@ public class Parse : MonoBehaviour
 
         spriteTexture.LoadImage(img);
 
-        sprite = Sprite.Create(spriteTexture,
+        var sprite = Sprite.Create(spriteTexture,
             new Rect(0, 0, spriteTexture.width, spriteTexture.height), new Vector2(0.5f, 0.5f));
 
         return sprite;

@@ -313,8 +313,6 @@ namespace Controller {
             downLBut.SetActive(false);
             string zipPath = baseZipPath + "/" + zipfileName + ".zip";
 
-            float startTime = Time.realtimeSinceStartup;
-
             WWW www = new WWW(link);
             yield return www;
 
@@ -343,8 +341,6 @@ namespace Controller {
                 canvasCtrl.ChapDownCount++;
                 print("Failure...!!!:" + www.error);
             }
-
-            float elapsedTime = Time.realtimeSinceStartup - startTime;
         }
 
 

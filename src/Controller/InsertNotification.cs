@@ -137,7 +137,6 @@ namespace Controller {
         /// </summary>
         private IEnumerator FetchAndReloadMasterData()
         {
-            WWWForm postMasterForm = new WWWForm();
             // A null body makes WWW send a GET request.
             rawData = null;
 

@@ -227,7 +227,6 @@ namespace Manager
         {
             LoaderTrack(true, viewParent);
             float startTime = Time.realtimeSinceStartup;
-            WWWForm wwwform = new WWWForm();
             rawData = null;
             // With null post data this is sent as a GET with the auth header.
             WWW www = new WWW(Constant.Instant.Fetch_Content, rawData, Header);
@@ -330,7 +329,6 @@ namespace Manager
             Constant.Instant.isFastUsed = true;
             classNameArray = new List<string>();
             chapterinfo = new List<Chapters>();
-            Chapters chapters = new Chapters();
             Destroy(header);
             DeleteChapter();
             if(indexOfSelectedCourse == 0)
@@ -361,7 +359,6 @@ namespace Manager
 
                     for(int j = 0; j < ci.chapter.Count; j++)
                     {
-                        chapters = ci.chapter[j];
                         chapterinfo.Add(ci.chapter[j]);
 
                     }

@@ -136,8 +136,6 @@ namespace Utils
         {
             title.text = "Configuring for the first time...please be patient";
 
-            WWWForm wwwForm = new WWWForm();
-
             rawData = null;
 
             // With no post data, WWW sends a GET request.
@@ -181,8 +179,6 @@ namespace Utils
                 Debug.Log("Response_Data: " + getResponseCode["response_data"].ToString());
 
                 string responseData = getResponseCode["response_data"].ToString();
-
-                bool isFileExist = File.Exists(Application.persistentDataPath + Constant.Instant.MasterRecordPath + "MasterIndex.json");
 
                 // Fetches again when the server answers "1" or the local index is missing;
                 // otherwise goes straight to Home.
