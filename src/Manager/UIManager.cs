@@ -142,7 +142,7 @@ namespace Manager
             // Awake does.
             Header.Add(Constant.Instant.API_Auth, Constant.Instant.API_Key);
             // The same Unzip folder is deleted on leaving to Home and on quit.
-            exportPath = Application.persistentDataPath + "/Synotix Local Data/Unzip/";
+            exportPath = Application.persistentDataPath + Constant.Instant.ZipExportPath;
         }
 
         private void Start()
