@@ -85,16 +85,16 @@ public class Parse : MonoBehaviour
     public Color myColor;
     public Transform parentPos;
 
-    private ParserEngine _test;
+    private ParserEngine _parseCtrl;
     public ParserEngine parseCtrl
     {
         get
         {
-            if (_test == null)
+            if (_parseCtrl == null)
             {
-                _test = FindObjectOfType<ParserEngine>();
+                _parseCtrl = FindObjectOfType<ParserEngine>();
             }
-            return _test;
+            return _parseCtrl;
         }
     }
 
@@ -212,7 +212,7 @@ public class Parse : MonoBehaviour
         GetData(loadItem);
         textToSpeech = GetFinalContent();
         m_ScrollRect = mobileViewPort.GetComponent<ScrollRect>();
-        LogDepthOfChild(parentPos, 2);
+        CollectTextViews(parentPos, 2);
     }
 
     /// <summary>
@@ -239,7 +239,7 @@ public class Parse : MonoBehaviour
         GetData(loadItem);
         m_ScrollRect = mobileViewPort.GetComponent<ScrollRect>();
         // Must run after GetData, because the text views it collects are created inside GetData.
-        LogDepthOfChild(parentPos, 2);
+        CollectTextViews(parentPos, 2);
     }
 
     /// <summary>
@@ -1019,7 +1019,7 @@ public class Parse : MonoBehaviour
     /// Text views are collected in hierarchy order, which is the reading order. Views tagged PageNo
     /// are left out, so page numbers are never spoken.
     /// </summary>
-    private void LogDepthOfChild(Transform root, int depth)
+    private void CollectTextViews(Transform root, int depth)
     {
         // Child 0 of parentPos is excluded from pageList.
         for (var i = 1; i < parentPos.childCount; i++)
@@ -1041,7 +1041,7 @@ public class Parse : MonoBehaviour
                 }
 
                 // Recursion reaches views nested under page objects.
-                LogDepthOfChild(child, depth);
+                CollectTextViews(child, depth);
             }
     }
 
@@ -1128,23 +1128,23 @@ public class Parse : MonoBehaviour
     {
         if (!string.IsNullOrEmpty(json))
         {
-            var n = JsonMapper.ToObject(json);
+            var jsonData = JsonMapper.ToObject(json);
 
-            for (var i = 0; i < n["pages"].Count; i++)
+            for (var i = 0; i < jsonData["pages"].Count; i++)
             {
                 var data = new PageDetails();
 
-                data.header = n["pages"][i]["header"].ToString();
-                data.pageNo = n["pages"][i]["page_no"].ToString();
+                data.header = jsonData["pages"][i]["header"].ToString();
+                data.pageNo = jsonData["pages"][i]["page_no"].ToString();
 
-                var _myDesContents = n["pages"][i]["description"].ToString();
+                var _myDesContents = jsonData["pages"][i]["description"].ToString();
                 data.pContent = parseCtrl.Parse(_myDesContents);
 
                 pageArray.Add(data);
             }
 
             // Views are created in page order, which sets the reading order used by
-            // LogDepthOfChild.
+            // CollectTextViews.
             for (var i = 0; i < pageArray.Count; i++)
             {
                 CreatePage(pageArray[i].pContent, pageArray[i].header, pageArray[i].pageNo, i);

@@ -11,7 +11,7 @@ public class ParserEngine : MonoBehaviour
     string test;
 
     XElement s;
-    PageContent b;
+    PageContent block;
     public List<PageContent> bucket;
 
     List<string> imagetags = new List<string>();
@@ -37,31 +37,31 @@ public class ParserEngine : MonoBehaviour
                      );
         foreach (var line in elements)
         {
-            b = new PageContent();
+            block = new PageContent();
             
             if (line.Name == "p")
             {
-                b.final = line.Value;
-                b.type = "Prose";
-                bucket.Add(b);
+                block.final = line.Value;
+                block.type = "Prose";
+                bucket.Add(block);
             }
             else if (line.Name == "img")
             {
-                b.final = line.Value;
-                b.type = "Img";
-                bucket.Add(b);
+                block.final = line.Value;
+                block.type = "Img";
+                bucket.Add(block);
             }
             else if (line.Name == "inv")
             {
-                b.final = line.Value;
-                b.type = "Inv";
-                bucket.Add(b);
+                block.final = line.Value;
+                block.type = "Inv";
+                bucket.Add(block);
             }
             else if (line.Name == "pm")
             {
-                b.final = line.Value;
-                b.type = "Poem";
-                bucket.Add(b);
+                block.final = line.Value;
+                block.type = "Poem";
+                bucket.Add(block);
             }
         }
         return bucket;

@@ -717,15 +717,15 @@ namespace Manager
             // or .txt. Returns an empty string when no file matches, which makes the JSON parse
             // fail.
             string[] myFiles = System.IO.Directory.GetFiles(path, "*.*");
-            string xmlData = string.Empty;
+            string json = string.Empty;
             foreach (string fileName in myFiles)
             {
                 if (Regex.IsMatch(fileName, "\\.json$|\\.txt$"))
                 {
-                    xmlData = System.IO.File.ReadAllText(fileName);
+                    json = System.IO.File.ReadAllText(fileName);
                 }
             }
-            return xmlData;
+            return json;
         }
 
         private void RecentlyUsedChapterCreation(Chapters ch)

@@ -654,9 +654,9 @@ namespace Manager
             // Stops speech before the panel opens. The synotixPrefabs item is added to parentPos
             // whether or not the device is online.
             playToggle.isOn = false;
-            GameObject abheItem = Instantiate(synotixPrefabs);
-            abheItem.transform.SetParent(parentPos);
-            abheItem.GetComponent<RectTransform>().localScale = new Vector3(1, 1, 1);
+            GameObject notify = Instantiate(synotixPrefabs);
+            notify.transform.SetParent(parentPos);
+            notify.GetComponent<RectTransform>().localScale = new Vector3(1, 1, 1);
             
                 if (Application.internetReachability != NetworkReachability.NotReachable)
                 {
@@ -716,9 +716,9 @@ namespace Manager
                 LoaderTrack(false, notifyParent);
                 for (int i = 0; i < notifyData["response_data"].Count; i++)
                 {
-                    Notifications not = new Notifications();
-                    not.GetNotificationDetails(notifyData["response_data"][i]);
-                    Constant.Instant.noitifyList.Add(not);
+                    Notifications item = new Notifications();
+                    item.GetNotificationDetails(notifyData["response_data"][i]);
+                    Constant.Instant.noitifyList.Add(item);
 
                     // The count is set only while it is 0, so it follows the first fetch and does
                     // not change on later fetches.
@@ -749,11 +749,11 @@ namespace Manager
                 {
                     for (int i = 0; i < Constant.Instant.noitifyList.Count; i++)
                     {
-                        GameObject abcd = Instantiate(notificationPrefab);
-                        abcd.transform.SetParent(parentPos);
-                        abcd.GetComponent<RectTransform>().localScale = new Vector3(1, 1, 1);
+                        GameObject notify = Instantiate(notificationPrefab);
+                        notify.transform.SetParent(parentPos);
+                        notify.GetComponent<RectTransform>().localScale = new Vector3(1, 1, 1);
 
-                        abcd.GetComponent<Controller.InsertNotification>().InsertValue(Constant.Instant.noitifyList[i].notificationID,
+                        notify.GetComponent<Controller.InsertNotification>().InsertValue(Constant.Instant.noitifyList[i].notificationID,
                                                                                        Constant.Instant.noitifyList[i].notificationDate,
                                                                                        Constant.Instant.noitifyList[i].notificationText,
                                                                                        Constant.Instant.noitifyList[i].chapterZipName,

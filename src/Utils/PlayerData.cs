@@ -12,7 +12,7 @@ namespace Utils
     {
         int lastCourseSaveValue;
         int lastClassSaveValue;
-        bool IsFastUser;
+        bool firstUser;
         bool[] tutorial;
 
         public PlayerData(int max)
@@ -32,12 +32,12 @@ namespace Utils
 
         public void SetFirstUser(bool isFirstUser)
         {
-            IsFastUser = isFirstUser;
+            firstUser = isFirstUser;
         }
 
         public bool GetFirstUser()
         {
-            return IsFastUser;
+            return firstUser;
         }
 
         public void SetTutorial(int tutsNo, bool isShown)
@@ -81,7 +81,7 @@ namespace Utils
             {
                 writer.Write(lastCourseSaveValue);
                 writer.Write(lastClassSaveValue);
-                writer.Write(IsFastUser);
+                writer.Write(firstUser);
                 writer.Write(tutorial == null ? -1 : tutorial.Length);
                 if (tutorial != null)
                 {
@@ -100,7 +100,7 @@ namespace Utils
             {
                 int course = reader.ReadInt32();
                 int classValue = reader.ReadInt32();
-                bool fastUser = reader.ReadBoolean();
+                bool firstUser = reader.ReadBoolean();
                 int count = reader.ReadInt32();
 
                 // A negative count still needs a valid array size; it is replaced by null below so
@@ -108,7 +108,7 @@ namespace Utils
                 PlayerData data = new PlayerData(count < 0 ? 0 : count);
                 data.lastCourseSaveValue = course;
                 data.lastClassSaveValue = classValue;
-                data.IsFastUser = fastUser;
+                data.firstUser = firstUser;
                 if (count < 0)
                 {
                     data.tutorial = null;
