@@ -207,7 +207,7 @@ public class Parse : MonoBehaviour
 
     private void InitializePageContent()
     {
-        jsonPath = Application.persistentDataPath + Constant.Instant.ZipExportPath;
+        jsonPath = exportPath;
         loadItem = LoadJsonItem(jsonPath);
         GetData(loadItem);
         textToSpeech = GetFinalContent();
@@ -234,7 +234,7 @@ public class Parse : MonoBehaviour
         
         yield return new WaitUntil(()=> UnzipFile());
         UniClipboard.SetText(string.Empty);
-        jsonPath = Application.persistentDataPath + Constant.Instant.ZipExportPath;
+        jsonPath = exportPath;
         loadItem = LoadJsonItem(jsonPath);
         GetData(loadItem);
         m_ScrollRect = mobileViewPort.GetComponent<ScrollRect>();
@@ -1279,7 +1279,7 @@ public class Parse : MonoBehaviour
 
     public Sprite LoadSpriteFromFile(string spriteName)
     {
-        var imageFile = Application.persistentDataPath + Constant.Instant.ZipExportPath + spriteName;
+        var imageFile = exportPath + spriteName;
 
         byte[] img;
 
